@@ -2,10 +2,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Plugin.App.Wpf.ViewModels;
-using Plugin.Sdk.Wpf.Attributes;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
-using ReactiveUI.Fody.Helpers;
+using ReactiveUI.SourceGenerators;
 using Serilog;
 using Resto.Front.Api.UI;
 using System;
@@ -21,11 +20,10 @@ using Plugin.App.Models;
 using Plugin.Sdk.Services;
 using Plugin.Sdk.Wpf;
 using Plugin.Sdk.Wpf.Interfaces;
-using Plugin.Sdk.Wpf.Models;
 
 namespace Plugin.App.Wpf.ViewModels
 {
-    public class DejavooConfiguratorViewModel : ReactiveObject, IRoutableViewModel
+    public partial class DejavooConfiguratorViewModel : ReactiveObject, IRoutableViewModel
     {
         #region Private fields
 
@@ -58,15 +56,15 @@ namespace Plugin.App.Wpf.ViewModels
         #region Reactive Properties
 
         [Reactive]
-        public string Server { get; set; }
+        public partial string Server { get; set; }
         [Reactive]
-        public string Token { get; set; }
+        public partial string Token { get; set; }
         
         [Reactive]
-        public string TerminalId { get; set; }
+        public partial string TerminalId { get; set; }
 
         [Reactive]
-        public ObservableCollection<string> TerminalIds { get; set; }
+        public partial ObservableCollection<string> TerminalIds { get; set; }
 
         #endregion
 
