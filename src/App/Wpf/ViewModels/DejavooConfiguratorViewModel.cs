@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Plugin.App.Wpf.ViewModels;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;
