@@ -71,12 +71,12 @@ namespace Plugin.App.Processors
 
         public void AfterZReport(ICashRegisterInfo device, PostResult result, IUser authUser, IViewManager viewManager)
         {
-            _logger.Information("Call {MethodName}", "Information");
+            _logger.Information("Call {MethodName}", nameof(AfterZReport));
         }
 
         public void BeforeXReport(ICashRegisterInfo device, IUser authUser, IViewManager viewManager)
         {
-            _logger.Information("Call {MethodName}", "Information");
+            _logger.Information("Call {MethodName}", nameof(BeforeXReport));
         }
 
         public void BeforeZReport(ICashRegisterInfo device, decimal cashRest, IUser authUser, IViewManager viewManager)
