@@ -46,7 +46,6 @@ namespace Plugin.App.EventHandlers
             catch (Exception ex)
             {
                 _logger.Error(ex, ex.Message);
-                return;
             }
         }
 
